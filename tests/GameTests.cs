@@ -20,6 +20,7 @@ public class GameTests
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
+    static string KnifeSprite => GameManager.Instance.knife.GetComponent<Image>().sprite.name;
     static string Count => Game.tzBtn.GetComponentInChildren<Text>().text;
     static string Dialog(string path) => Game.tzBtn.dialog.Find("Bg/" + path).GetComponent<Text>().text;
 
@@ -202,9 +203,9 @@ public class GameTests
         Game.Run("select 1");
         Assert.Equal(KnifeState.USING, Game.slots[1].state);
         Assert.Equal(KnifeState.UNLOCK, Game.slots[0].state);
-        Assert.Equal("knife1", GameManager.Instance.knife.GetComponent<Image>().sprite.name);
+        Assert.Equal("knife1", KnifeSprite);
         Restart();
-        Assert.Equal("knife1", GameManager.Instance.knife.GetComponent<Image>().sprite.name);
+        Assert.Equal("knife1", KnifeSprite);
         Game.Run("tools");
         Assert.Equal(KnifeState.USING, Game.slots[1].state);
         Assert.Equal(KnifeState.UNLOCK, Game.slots[0].state);
@@ -252,7 +253,7 @@ public class GameTests
         Assert.Equal(KnifeState.UNLOCK, Game.slots[0].state);
         Assert.Equal(0, PlayerPrefs.GetFloat("totalCoin", -1));
         Assert.Equal("0", Game.canvas.playerText.text);
-        Assert.Equal("knife4", GameManager.Instance.knife.GetComponent<Image>().sprite.name);
+        Assert.Equal("knife4", KnifeSprite);
         Game.Run("buy 3");
         Assert.Equal(KnifeState.LOCK, Game.slots[3].state);
         Assert.Equal(KnifeState.USING, Game.slots[4].state);
