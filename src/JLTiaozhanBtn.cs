@@ -36,8 +36,6 @@ public class JLTiaozhanBtn : MonoBehaviour
             PlayerPrefs.SetInt("tzTimes", tzTimes);
             PlayerPrefs.SetInt("loginGet", 1);
         }
-        // The reset compares local dates, but the login reward below compares against the UTC
-        // date, so both can disagree near midnight.
         if (dstTime.Date < DateTime.Now.Date)
         {
             PlayerPrefs.SetInt("loginGet", 0);
@@ -51,7 +49,7 @@ public class JLTiaozhanBtn : MonoBehaviour
         // Each reward stream fires once per component lifetime because of First, and its flag is
         // stored so a reload cannot grant it twice the same day.
         Observable.EveryUpdate()
-            .Where(_ => dstTime.Date < DateTime.UtcNow.Date && PlayerPrefs.GetInt("loginGet", 0) == 0)
+            .Where(_ => dstTime.Date < DateTime.Now.Date && PlayerPrefs.GetInt("loginGet", 0) == 0)
             .First()
             .Subscribe(_ =>
             {
