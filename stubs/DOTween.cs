@@ -57,7 +57,7 @@ namespace DG.Tweening
         internal static void Update(float dt)
         {
             foreach (Tween t in running.ToList())
-                if (running.Contains(t) && t.Step(dt)) running.Remove(t);
+                if (t.Step(dt)) running.Remove(t);
         }
     }
 
