@@ -18,6 +18,9 @@ public class GameTests
         File.Delete(PlayerPrefs.path);
         Application.systemLanguage = SystemLanguage.Chinese;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // A zone ahead of UTC, whose local day starts first (from 10:00 UTC).
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT-14");
+        TimeZoneInfo.ClearCachedData();
     }
 
     static string KnifeSprite => GameManager.Instance.knife.GetComponent<Image>().sprite.name;
