@@ -37,9 +37,8 @@ public class InitScene : MonoBehaviour
         // Random.Range with ints excludes the upper bound, so any index from 0 to Length-1 can be
         // picked; an empty iconList throws.
         icon.sprite = iconList[Random.Range(0,iconList.Length)];
-        Color alpha = new Color32(255, 255, 255, 255);
         icon.gameObject.SetActive(true);
-        icon.DOColor(alpha, 0.2f);
+        icon.DOColor(Color.white, 0.2f);
         umeng.GetComponent<UmengManager>().Init();
         unityAds.GetComponent<UnityAdsScripte>().Init();
         TapDB.onStart("YOUR_TAPDB_APP_ID", "Taptap", "", false);
