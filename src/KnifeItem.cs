@@ -146,7 +146,7 @@ public class KnifeItem : MonoBehaviour
         {
             unLockObj.GetComponent<Text>().text = "OWNED";
         }
-        unLockObj.gameObject.SetActive(true);
+        unLockObj.SetActive(true);
         transform.Find("Image").gameObject.SetActive(false);
         icon.color = Color.white;
     }
@@ -156,7 +156,7 @@ public class KnifeItem : MonoBehaviour
         lockObj.SetActive(false);
         unLockObj.SetActive(true);
         lockIcon.SetActive(false);
-        unLockObj.gameObject.SetActive(false);
+        unLockObj.SetActive(false);
         transform.Find("Image").gameObject.SetActive(true);
         icon.color = Color.white;
     }
