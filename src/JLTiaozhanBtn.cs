@@ -12,7 +12,7 @@ public class JLTiaozhanBtn : MonoBehaviour
 {
     [HideInInspector]
     public int tzTimes;
-    public DateTime dstTime;
+    public DateTime offlineTime;
     [HideInInspector]
     public int todayWatchTimes;
     public Transform dialog;
@@ -28,15 +28,15 @@ public class JLTiaozhanBtn : MonoBehaviour
         // An empty "offline" string means no earlier save, so the first run grants one attempt and
         // marks today's login reward as taken.
         if (PlayerPrefs.GetString("offline", "") != "")
-            dstTime = DateTimeUtil.GetTime(PlayerPrefs.GetString("offline", ""));
+            offlineTime = DateTimeUtil.GetTime(PlayerPrefs.GetString("offline", ""));
         else
         {
-            dstTime = DateTime.Now;
+            offlineTime = DateTime.Now;
             tzTimes = 1;
             PlayerPrefs.SetInt("tzTimes", tzTimes);
             PlayerPrefs.SetInt("loginGet", 1);
         }
-        if (dstTime.Date < DateTime.Now.Date)
+        if (offlineTime.Date < DateTime.Now.Date)
         {
             PlayerPrefs.SetInt("loginGet", 0);
             PlayerPrefs.SetInt("watchget", 0);
@@ -49,7 +49,7 @@ public class JLTiaozhanBtn : MonoBehaviour
         // Each reward stream fires once per component lifetime because of First, and its flag is
         // stored so a reload cannot grant it twice the same day.
         Observable.EveryUpdate()
-            .Where(_ => dstTime.Date < DateTime.Now.Date && PlayerPrefs.GetInt("loginGet", 0) == 0)
+            .Where(_ => offlineTime.Date < DateTime.Now.Date && PlayerPrefs.GetInt("loginGet", 0) == 0)
             .First()
             .Subscribe(_ =>
             {
